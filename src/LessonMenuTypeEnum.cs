@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum LessonMenuTypeEnum
+{
+	Chapters,
+	Sections,
+	Videos
+}
