@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum LessonMenuTypeEnum { Chapters, Sections, Videos }
 public class LessonResourceList : MonoBehaviour
 {
     private MenuController controller;

@@ -126,7 +126,7 @@ public class VideoSequence : MonoBehaviour
 	}
 	void PreviousVideo()
 	{
-		if (currentIndex > 0)
+		if (currentIndex > 1)
 		{
 			videoPlayer.Stop();
 			currentIndex--;
