@@ -170,19 +170,18 @@ public static class Program
 		handler.errorMenu.SetActive(false);
 		MakeButton("Retry", handler.errorMenu, () => { handler.StartRequest(); handler.errorMenu.SetActive(false); });
 
-		var video = Make("Video", null, typeof(VideoPlayer), typeof(AudioSource), typeof(VideoSequence));
-		Program.video = video.GetComponent<VideoSequence>();
+		video = Make("Video", null, typeof(VideoPlayer), typeof(AudioSource), typeof(VideoSequence)).GetComponent<VideoSequence>();
 		var framework = Make("Framework", null, typeof(FrameworkManager)).GetComponent<FrameworkManager>();
 		framework.TitleText = Make("Title", framework.gameObject, typeof(TextMesh)).GetComponent<TextMesh>();
 		framework.CoverArt = Make("Cover", framework.gameObject, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 		framework.CoverArt.sharedMaterial = new Material { name = "Cover" };
-		framework.videoSequencePlayer = Program.video;
+		framework.videoSequencePlayer = video;
 		var logo = Make("Logo", null, typeof(LogoController), typeof(Anchor3D)).GetComponent<Anchor3D>();
 		logo.target = mainCamera.GetComponent<Camera>();
 		logo.anchoredPosition = new Vector3(0.9f, 0.9f, 10f);
 
-		Program.video.renderMaterial = new Material { name = "Video", mainTexture = new Texture { name = "Background" } };
-		Make("Background", null, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = Program.video.renderMaterial;
+		video.renderMaterial = new Material { name = "Video", mainTexture = new Texture { name = "Background" } };
+		Make("Background", null, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = video.renderMaterial;
 
 		var menuCanvas = Make("Menu Canvas", null);
 		var mainMenu = Make("Main Menu", menuCanvas, typeof(Animator), typeof(MenuEventHandler)).GetComponent<MenuEventHandler>();
@@ -192,7 +191,7 @@ public static class Program
 		controller.mainMenu = mainMenu;
 		controller.thisMenu = lessonMenu.GetComponent<MenuEventHandler>();
 		MakeButton("Lessons", mainMenu.gameObject, () => { mainMenu._DisableMenu(); controller.thisMenu._EnableMenu(); });
-		MakeButton("Play All", mainMenu.gameObject, Program.video.PlayAllFromStart);
+		MakeButton("Play All", mainMenu.gameObject, video.PlayAllFromStart);
 		MakeButton("Website", mainMenu.gameObject, framework.OpenWebsiteInBrowser);
 		MakeButton("Quit", mainMenu.gameObject, framework.QuitApplication);
 		MakeButton("Back", lessonMenu, controller.EVENT_BackButton);
@@ -209,16 +208,16 @@ public static class Program
 		lessonMenu.GetComponent<MenuGenerator>().menuPrototype = prototype;
 
 		var videoCanvas = Make("Video Canvas", null, typeof(CanvasGroup));
-		Program.video.videoCanvas = videoCanvas;
-		Program.video.videoUIGroup = videoCanvas.GetComponent<CanvasGroup>();
-		Program.video.menuCanvas = menuCanvas;
-		Program.video.closeButton = MakeButton("Close", videoCanvas);
-		Program.video.playButton = MakeButton("Play", videoCanvas);
-		Program.video.previousButton = MakeButton("Previous", videoCanvas);
-		Program.video.nextButton = MakeButton("Next", videoCanvas);
-		Program.video.timeLabel = Make("Time", videoCanvas, typeof(Text)).GetComponent<Text>();
-		Program.video.timeSlider = Make("Slider", videoCanvas, typeof(Slider)).GetComponent<Slider>();
-		Program.video.playSprite = new Sprite { name = "Play" };
-		Program.video.pauseSprite = new Sprite { name = "Pause" };
+		video.videoCanvas = videoCanvas;
+		video.videoUIGroup = videoCanvas.GetComponent<CanvasGroup>();
+		video.menuCanvas = menuCanvas;
+		video.closeButton = MakeButton("Close", videoCanvas);
+		video.playButton = MakeButton("Play", videoCanvas);
+		video.previousButton = MakeButton("Previous", videoCanvas);
+		video.nextButton = MakeButton("Next", videoCanvas);
+		video.timeLabel = Make("Time", videoCanvas, typeof(Text)).GetComponent<Text>();
+		video.timeSlider = Make("Slider", videoCanvas, typeof(Slider)).GetComponent<Slider>();
+		video.playSprite = new Sprite { name = "Play" };
+		video.pauseSprite = new Sprite { name = "Pause" };
 	}
 }

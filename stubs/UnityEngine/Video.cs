@@ -3,8 +3,8 @@ using System;
 
 namespace UnityEngine.Video
 {
-	public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture }
-	public enum VideoAudioOutputMode { None, AudioSource }
+	public enum VideoRenderMode { CameraNearPlane, RenderTexture }
+	public enum VideoAudioOutputMode { AudioSource }
 
 	public class VideoPlayer : Behaviour
 	{
