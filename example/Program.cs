@@ -95,6 +95,8 @@ public static class Program
 	}
 
 	static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
+	static string F2(float value) => value.ToString("F2", CultureInfo.InvariantCulture);
+	static string Quote(string text) => " \"" + text?.Replace("\n", "\\n") + "\"";
 
 	// One frame with the input of the command, then the input is released.
 	static void Frame()
@@ -123,14 +125,14 @@ public static class Program
 		{
 			line += c switch
 			{
-				Text text => " \"" + text.text?.Replace("\n", "\\n") + "\"",
-				TextMesh mesh => " \"" + mesh.text?.Replace("\n", "\\n") + "\"",
+				Text text => Quote(text.text),
+				TextMesh mesh => Quote(mesh.text),
 				Animator animator => " State " + animator.GetBool("State"),
 				MeshRenderer renderer => " texture " + renderer.sharedMaterial?.mainTexture?.GetType().Name + " " + renderer.sharedMaterial?.mainTexture?.name,
 				VideoPlayer player => " " + Path.GetFileName(player.url) + (player.isPlaying ? " playing" : " paused") + " mute " + player.GetTargetAudioSource(0)?.mute,
-				Slider slider => " value " + slider.value.ToString("F2", CultureInfo.InvariantCulture),
-				CanvasGroup group => " alpha " + group.alpha.ToString("F2", CultureInfo.InvariantCulture),
-				Camera camera => " enabled " + camera.enabled + " fieldOfView " + camera.fieldOfView.ToString("F2", CultureInfo.InvariantCulture) + " rotation " + t.rotation,
+				Slider slider => " value " + F2(slider.value),
+				CanvasGroup group => " alpha " + F2(group.alpha),
+				Camera camera => " enabled " + camera.enabled + " fieldOfView " + F2(camera.fieldOfView) + " rotation " + t.rotation,
 				Anchor3D => " position " + t.position,
 				Button => " at " + t.localPosition,
 				_ => "",
