@@ -26,7 +26,7 @@ public class AndroidExtensionHandler : MonoBehaviour
         if (Application.isEditor && !Application.isPlaying) { return; }
 
         // On a device the first check only starts the WWW read and returns false while it is
-        // pending, so isMissing may be set here and cleared later by OBBRoutine.
+        // pending, so isMissing may be set here and cleared later by StartRequest or OBBRoutine.
         if (!CheckForAccess())
         {
             isMissing = true;
@@ -48,6 +48,12 @@ public class AndroidExtensionHandler : MonoBehaviour
         {
             StartCoroutine(OBBRoutine());
         }        
+        else
+        {
+            // The read that Start began on a device has finished since and found the content.
+            isReady = true;
+            isMissing = false;
+        }
     }
 
     IEnumerator OBBRoutine()
@@ -76,12 +82,13 @@ public class AndroidExtensionHandler : MonoBehaviour
         {
             Debug.Log("[OBBLoader] Couldn't find external assets! Waiting...");
             // Dropping the finished request makes the next CheckForAccess issue a fresh read
-            // instead of reusing the old result.
-            req = null;
+            // instead of reusing the old result; a read still pending is kept until it finishes.
+            if (req != null && req.isDone)
+                req = null;
             yield return new WaitForSeconds(1f);
         }
 
-        Debug.Log("[OBBLoader] Ready with request returning: " + req.text);
+        Debug.Log("[OBBLoader] Ready with request returning: " + req?.text);
         isReady = true;
         isMissing = false;
     }

@@ -64,7 +64,7 @@ public class AppManager : Singleton<AppManager>
                 yield return new WaitForEndOfFrame();
             }
 
-            if (AssetBundles.AssetBundleManager.AssetBundleManifestObject == null && !Application.isEditor)
+            if (AssetBundles.AssetBundleManager.AssetBundleManifestObject == null)
             {
                 Debug.Log("[AppManager] Failed to get Manifest Object! ");
             }
@@ -102,6 +102,7 @@ public class AppManager : Singleton<AppManager>
                 else
                 {
                     Debug.LogError("[AppManager] ERROR!");
+                    yield break;
                 }
 
                 AssetBundles.AssetBundleManager.ActiveVariants = new string[] {bundles[match] };

@@ -31,10 +31,10 @@ public class CameraInputOrientation : MonoBehaviour
         }
 
         //We need to limit updates to this function and only do it when necessary.
-        if (delta.x > float.Epsilon || delta.x < -float.Epsilon)
+        if (delta.x > float.Epsilon || delta.x < -float.Epsilon || delta.y > float.Epsilon || delta.y < -float.Epsilon)
         {
             //There is input, so do our update
-            if (delta.x > float.Epsilon || delta.x < -float.Epsilon)
+            if (delta.x > float.Epsilon || delta.x < -float.Epsilon || delta.y > float.Epsilon || delta.y < -float.Epsilon)
             {
                 //Use quaternion lerp for smoother relocation
                 input = Quaternion.Lerp(input, Quaternion.AngleAxis(delta.y * scaleInfluence, Vector3.left) * Quaternion.AngleAxis(delta.x * scaleInfluence, Vector3.up), Time.deltaTime);

@@ -119,6 +119,13 @@ public class VideoSequence : MonoBehaviour
 
 	void NextVideo()
 	{
+		// Videos are numbered from 1 through the lesson; the last one has no next.
+		int count = 0;
+		foreach (Chapters c in Singleton<AppManager>.Instance.Source.chapters)
+			foreach (Sections s in c.sections)
+				count += s.videos.Length;
+		if (currentIndex >= count)
+			return;
 		videoPlayer.Stop();
 		currentIndex++;
 		videoPlayer.frame = 0;
@@ -245,6 +252,8 @@ public class VideoSequence : MonoBehaviour
 	void OnDestroy()
 	{
 		renderMaterial.mainTexture = defaultTexture;
+		if (rt)
+			Destroy(rt);
 		Debug.Log("Destroyed!");
 	}
 	void OnApplicationQuit()

@@ -200,12 +200,13 @@ public class Tests
 	}
 
 	[Fact]
-	public void Player_EndPlaysTheNextVideoAndStopsAfterTheLast()
+	public void Player_EndPlaysTheNextVideoAndStopsAtTheLast()
 	{
-		var shows = Run(Menu("Techniques", "Washes", "Flat Wash"), "wait 5.5", "show", "wait 6.5", "show");
+		var shows = Run(Menu("Techniques", "Washes", "Flat Wash"), "wait 5.5", "show", "click Next", "wait 6.5", "show");
 		Assert.Contains("7_5.mp4 playing", shows[1]);
-		Assert.Contains("[VP] Error: Could not find file", shows[1]);
-		Assert.Contains("7_6.mp4 paused", shows[2]);
+		// Neither Next nor the end of the last video goes past it.
+		Assert.Contains("7_5.mp4 paused", shows[2]);
+		Assert.DoesNotContain("[VP] Error", shows[2]);
 	}
 
 	[Fact]

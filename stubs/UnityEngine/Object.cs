@@ -28,6 +28,12 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => o != null;
 
+		// The object counts as null from then on.
+		public static void Destroy(Object obj)
+		{
+			obj.destroyed = true;
+		}
+
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			var go = original as GameObject ?? ((Component)(Object)original).gameObject;
