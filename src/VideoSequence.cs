@@ -41,8 +41,8 @@ public class VideoSequence : MonoBehaviour
 			videoPlayer.skipOnDrop = true;
 		if (!isPlaying)
 		{
-			Debug.Log("[VideoPlayer] Playing: " + Singleton<AppManager>.Instance.Source.number + "_" + 1 + ".mp4");
-			videoPlayer.url = Application.streamingAssetsPath + "/" + Singleton<AppManager>.Instance.Source.number + "/" + Singleton<AppManager>.Instance.Source.number + "_" + 1 + ".mp4";
+			Debug.Log("[VideoPlayer] Playing: " + AppManager.Instance.Source.number + "_" + 1 + ".mp4");
+			videoPlayer.url = Application.streamingAssetsPath + "/" + AppManager.Instance.Source.number + "/" + AppManager.Instance.Source.number + "_" + 1 + ".mp4";
 
 			videoPlayer.isLooping = true;
 			StartPlaybackAfterPrep();
@@ -62,11 +62,11 @@ public class VideoSequence : MonoBehaviour
 	void _Play()
 	{
 		Debug.Log(Application.streamingAssetsPath + ": " + Directory.Exists(Application.streamingAssetsPath));
-		if (!Singleton<AppManager>.Instance.isReady)
+		if (!AppManager.Instance.isReady)
 			return;
 		isPlaying = false;
-		Debug.Log("[VideoPlayer] Playing: " + Singleton<AppManager>.Instance.Source.number + "_" + currentIndex + ".mp4");
-		videoPlayer.url = Application.streamingAssetsPath + "/" + Singleton<AppManager>.Instance.Source.number + "/" + Singleton<AppManager>.Instance.Source.number + "_" + currentIndex + ".mp4";
+		Debug.Log("[VideoPlayer] Playing: " + AppManager.Instance.Source.number + "_" + currentIndex + ".mp4");
+		videoPlayer.url = Application.streamingAssetsPath + "/" + AppManager.Instance.Source.number + "/" + AppManager.Instance.Source.number + "_" + currentIndex + ".mp4";
 		StartPlaybackAfterPrep();
 		Debug.Log("Playing: " + videoPlayer.url);
 		isPlaying = true;
@@ -121,7 +121,7 @@ public class VideoSequence : MonoBehaviour
 	{
 		// Videos are numbered from 1 through the lesson; the last one has no next.
 		int count = 0;
-		foreach (Chapters c in Singleton<AppManager>.Instance.Source.chapters)
+		foreach (Chapters c in AppManager.Instance.Source.chapters)
 			foreach (Sections s in c.sections)
 				count += s.videos.Length;
 		if (currentIndex >= count)
@@ -196,7 +196,7 @@ public class VideoSequence : MonoBehaviour
 
 	IEnumerator Start()
 	{
-		while (! Singleton<AppManager>.Instance.isReady)
+		while (!AppManager.Instance.isReady)
 			yield return new WaitForEndOfFrame();
 		cameras = FindObjectsOfType<Camera>();
 		defaultTexture = renderMaterial.mainTexture;
@@ -208,7 +208,7 @@ public class VideoSequence : MonoBehaviour
 
 	void Update()
 	{
-		if (!Singleton<AppManager>.Instance.isReady)
+		if (!AppManager.Instance.isReady)
 			return;
 		// Check for user input
 		if (Input.anyKey || Input.touches.Length > 0 || Input.GetMouseButtonDown(0))
