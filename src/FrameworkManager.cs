@@ -35,7 +35,7 @@ public class FrameworkManager : Singleton<FrameworkManager>
             coverMaterial = CoverArt.material;
             // The cover comes from the bundle "lesson." plus safetitle, as the asset named
             // "CoverArt".
-            AssetBundles.AssetBundleLoadAssetOperation op = AssetBundles.AssetBundleManager.LoadAssetAsync("lesson." + AppManager.Instance.Source.safetitle, "CoverArt.jpg".Split('.')[0], typeof(Texture));
+            AssetBundles.AssetBundleLoadAssetOperation op = AssetBundles.AssetBundleManager.LoadAssetAsync("lesson." + AppManager.Instance.Source.safetitle, ConstantStrings.CoverFileName.Split('.')[0], typeof(Texture));
 
             while (!op.IsDone())
             {

@@ -120,7 +120,7 @@ public class LessonResourceList : MonoBehaviour
         switch(type)
         {
             case LessonMenuTypeEnum.Sections:
-                controller.SwitchMenu("RootMenu");
+                controller.SwitchMenu(MenuGenerator.RootMenuName);
                 break;
 
             case LessonMenuTypeEnum.Videos:
@@ -130,7 +130,7 @@ public class LessonResourceList : MonoBehaviour
                 }
                 else
                 {
-                    controller.SwitchMenu("RootMenu");
+                    controller.SwitchMenu(MenuGenerator.RootMenuName);
                 }
                 break;
         }

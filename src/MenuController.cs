@@ -46,7 +46,7 @@ public class MenuController : MonoBehaviour
     public void EVENT_BackButton()
     {
         //If we are the root menu
-        if (currentMenu == "RootMenu")
+        if (currentMenu == MenuGenerator.RootMenuName)
         {
             thisMenu._DisableMenu();
             mainMenu._EnableMenu();
