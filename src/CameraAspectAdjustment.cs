@@ -23,8 +23,7 @@ public class CameraAspectAdjustment : MonoBehaviour
     /// </summary>
     public static float Map(float value, float x0, float x1, float y0, float y1)
     {
-        double perc = 0.0;
-        perc = (double)(y1 - y0) / (double)(x1 - x0);
+        double perc = (double)(y1 - y0) / (x1 - x0);
 
         return (float)(y0 + (value - x0) * perc);
     }
